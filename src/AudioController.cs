@@ -112,6 +112,7 @@ public class AudioController : MonoBehaviour {
     }
 
     public void PlaySolve() {
+        tileSolve.Play();
     }
 
     public void GameStart() {
@@ -131,7 +132,7 @@ public class AudioController : MonoBehaviour {
             float fullness = solveRate.GetProgressThroughLevel(i);
             float volume = 0f;
 
-            if (fullness > (1 / LEVEL_THRESHOLD_FOR_MAX_AUDIO_VOLUME)) {
+            if (fullness > LEVEL_THRESHOLD_FOR_MAX_AUDIO_VOLUME) {
                 volume = 1f;
             } else {
                 volume = fullness * (1 / LEVEL_THRESHOLD_FOR_MAX_AUDIO_VOLUME);
