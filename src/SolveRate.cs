@@ -143,7 +143,7 @@ public class SolveRate {
         float levelProgress = solveRateLevel - solveRateLevelRounded;
 
         if (levelProgress <= 0f) {
-            return 0f;
+            return solveRateLevelRounded;
         } else if (levelProgress > LEVEL_SMOOTHING) {
             smoothedLevel = 1f;
         } else {
@@ -157,11 +157,11 @@ public class SolveRate {
 
         float smoothedLevel = 0f;
 
-        float levelProgress = GetSolveRateLevelAsInt() - level;
+        float levelProgress = GetSolveRateLevel() - level;
 		
         if (levelProgress <= 0f) {
             return 0f;
-        } else if (levelProgress > MAX_LEVEL) {
+        } else if (levelProgress > LEVEL_SMOOTHING) {
             smoothedLevel = 1f;
         } else {
             smoothedLevel = levelProgress * (1 / LEVEL_SMOOTHING);

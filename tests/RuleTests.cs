@@ -76,8 +76,13 @@ public class RuleTests {
         Assert.Equal(0.098f, solveRate.GetProgressThroughLevel(2), 3);
         Assert.Equal(0f, solveRate.GetProgressThroughLevel(3));
         Assert.Equal(2.49f, solveRate.GetSmoothedLevelValue(), 2);
+        Assert.Equal(1f, solveRate.GetSmoothedLevelValue(1));
+        Assert.Equal(0.49f, solveRate.GetSmoothedLevelValue(2), 2);
+        Assert.Equal(0f, solveRate.GetSmoothedLevelValue(3));
         // 125 points: level 2.236, past the first 0.2 of level 2.
         Assert.Equal(3f, QuickSolves(25).GetSmoothedLevelValue());
+        // 625 points: the top level, exactly.
+        Assert.Equal(5f, QuickSolves(125).GetSmoothedLevelValue());
     }
 
     [Fact]
