@@ -185,8 +185,8 @@ public class ScoreController : MonoBehaviour {
         if (Social.localUser.authenticated) {
 
             // achievements
-            ((PlayGamesPlatform)PlayGamesPlatform.Instance).IncrementAchievement(ACHIEVEMENT_LIFETIME_10000, Mathf.RoundToInt(numTilesSolved * 0.1f), (bool success) => { return; });
-            ((PlayGamesPlatform)PlayGamesPlatform.Instance).IncrementAchievement(ACHIEVEMENT_LIFETIME_100000, Mathf.RoundToInt(numTilesSolved * 0.1f), (bool success) => { return; });
+            PlayGamesPlatform.Instance.IncrementAchievement(ACHIEVEMENT_LIFETIME_10000, Mathf.RoundToInt(numTilesSolved * 0.1f), (bool success) => { return; });
+            PlayGamesPlatform.Instance.IncrementAchievement(ACHIEVEMENT_LIFETIME_100000, Mathf.RoundToInt(numTilesSolved * 0.1f), (bool success) => { return; });
 
             if (sessionLength > 120) {
                 Social.ReportProgress(ACHIEVEMENT_DURATION_2_MINUTES, 100.0f, (bool reportSuccess) => { return; });

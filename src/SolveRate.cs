@@ -110,7 +110,7 @@ public class SolveRate {
     public float GetSolveRateLevel() {
         // Level is 0.2 times the square root of points, capped at 5: 100 points gives level 2, and
         // 625 points reaches the cap.
-        return Mathf.Min(LEVEL_POINTS_CONSTANT * Mathf.Sqrt(solvePoints), (float)MAX_LEVEL);
+        return Mathf.Min(LEVEL_POINTS_CONSTANT * Mathf.Sqrt(solvePoints), MAX_LEVEL);
     }
 
     public int GetSolveRateLevelAsInt() {

@@ -16,7 +16,7 @@ public class Tile : MonoBehaviour {
             this.direction = value;
             // Colour is chosen by the direction's enum value as an index into the controller's
             // colour scheme.
-            transform.GetChild(0).GetComponent<Renderer>().material.color = (Color)FindObjectOfType<GameController>().colorScheme[(int)direction];
+            transform.GetChild(0).GetComponent<Renderer>().material.color = FindObjectOfType<GameController>().colorScheme[(int)direction];
         }
     }
 
