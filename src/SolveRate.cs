@@ -98,8 +98,7 @@ public class SolveRate {
             averageTime += timeSinceLastSolve;
             // The time elapsed on the current tile counts as one more sample: solves of 1s and
             // 0.5s plus 0.3s waiting average 0.6s.
-            float t = averageTime / (solveTimes.Count + 1);
-            return t;
+            return averageTime / (solveTimes.Count + 1);
         }
     }
 
